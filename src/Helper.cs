@@ -20,8 +20,37 @@ namespace EditBellalorTrainer
 		/// </summary>
 		public const String fileSignature = "HALOHACKER DESTOP 2003";
 
+		/// <summary>
+		/// Skips the ten null-terminated names from the offset where load_XBE_Globals and
+		/// save_XBE_Globals put them, and returns true only when fileSignature follows. A stream
+		/// that ends first is not a trainer.
+		/// </summary>
 		public static bool checkSignature(Stream stream)
 		{
+			int byteBuf;
+			int strCounter = 0;
+
+			stream.Seek(0x1d8f2a, SeekOrigin.Begin);
+
+			while (strCounter < 10)
+			{
+				if ((byteBuf = stream.ReadByte()) == -1)
+				{
+					return false;
+				}
+				if (byteBuf == 0x00)
+				{
+					strCounter++;
+				}
+			}
+
+			foreach (char c in fileSignature)
+			{
+				if (stream.ReadByte() != (byte)c)
+				{
+					return false;
+				}
+			}
 			return true;
 		}
 
