@@ -1,7 +1,8 @@
 /*
  * Shows a four-step user guide, one step at a time, in two read-only text boxes that lie on top of
  * each other. buildUpText decides for each step which box carries the text and which of the bottom
- * buttons is visible. The button handlers change the static gStep and call buildUpText again.
+ * buttons is visible. Next and Back move the static gStep up and down by one, the Back that step 4
+ * shows returns to step 1, and each handler calls buildUpText again.
  */
 using System;
 using System.Drawing;
@@ -76,7 +77,7 @@ namespace EditBellalorTrainer
 			this.button2.Location = new System.Drawing.Point(128, 288);
 			this.button2.Name = "button2";
 			this.button2.TabIndex = 1;
-			this.button2.Text = "Back";
+			this.button2.Text = "Next";
 			this.button2.Click += new System.EventHandler(this.button2_Click);
 			// 
 			// button3
@@ -166,15 +167,15 @@ namespace EditBellalorTrainer
 
 		private void button1_Click(object sender, System.EventArgs e)
 		{
-			// Both Back handlers step down by one and redraw. A step outside 1 to 4 matches no
-			// case in buildUpText, which then leaves every control as it was.
+			// Back steps down by one and redraws; each step shows it only where a step lies below.
 			gStep--;
 			buildUpText(gStep);
 		}
 
 		private void button2_Click(object sender, System.EventArgs e)
 		{
-			gStep--;
+			// Next steps up by one and redraws; step 4 hides it.
+			gStep++;
 			buildUpText(gStep);
 		}
 
@@ -205,7 +206,7 @@ namespace EditBellalorTrainer
 					textBox1.Visible = false;
 					textBox2.Visible = true;
 					button1.Visible = true;
-					button2.Visible = false;
+					button2.Visible = true;
 					button4.Visible = false;
 					button3.Visible = false;
 					textBox2.Text = "Step 2.  In the left column picklist you can transfer any global to the right column by hilighting then clicking the >.   You can also paste in Halo 3 Memory Location text displayed by clicked on that selection.  You can also clear out right column items in order to fill in 10 unique global entries.\n";
@@ -213,9 +214,9 @@ namespace EditBellalorTrainer
 				case 3:
 					textBox1.Visible = true;
 					textBox2.Visible = false;
-					button1.Visible = false;
-					button2.Visible = false;
-					button4.Visible = true;
+					button1.Visible = true;
+					button2.Visible = true;
+					button4.Visible = false;
 					button3.Visible = false;
 					textBox1.Text = "Step 3.  After filling in the 10 Halo Globals in the right column choose save to save those 10 globals globals to the XBE and test it out in Halo.\n\nNote:  You can always click on entries in the left column to select that default halo global then manipulate it further - adjust name, short name, optimize short name, etc.";
 					break;
@@ -224,7 +225,7 @@ namespace EditBellalorTrainer
 					textBox2.Visible = true;
 					button1.Visible = false;
 					button2.Visible = false;
-					button4.Visible = false;
+					button4.Visible = true;
 					button3.Visible = true;
 					textBox2.Text = "CAUTION:  if your access path to the XBE is virtual as in using Xlink then the memory locations you choose will point to your HOST PC - not the hardware console you are testing the trainer on!";
 					break;
