@@ -17,6 +17,7 @@ namespace EditBellalorTrainer.Tests
 	{
 		public const int namesOffset = 0x1d8f2a;
 		public const int addressesOffset = 0x1d9108;
+		static readonly Encoding latin1 = Encoding.GetEncoding(28591);
 
 		/// <summary>
 		/// Writes a file laid out as save_XBE_Globals writes it: the names, the stamp, 0x00 and
@@ -29,9 +30,9 @@ namespace EditBellalorTrainer.Tests
 			MemoryStream zone = new MemoryStream();
 			foreach (string name in names)
 			{
-				zone.Write(Encoding.ASCII.GetBytes(name + "\0"), 0, name.Length + 1);
+				zone.Write(latin1.GetBytes(name + "\0"), 0, name.Length + 1);
 			}
-			zone.Write(Encoding.ASCII.GetBytes(stamp + "\0\xFF"), 0, stamp.Length + 2);
+			zone.Write(latin1.GetBytes(stamp + "\0\xFF"), 0, stamp.Length + 2);
 			zone.ToArray().CopyTo(data, namesOffset);
 			for (int i = 0; i < addresses.Length; i++)
 			{
@@ -200,7 +201,7 @@ namespace EditBellalorTrainer.Tests
 					expected.Append(i == 1 ? "INFINITE A" : "TWELVE CHA").Append('\0');
 				}
 				expected.Append(Helper.fileSignature).Append("\0\xFF");
-				Assert.Equal(expected.ToString(), Encoding.GetEncoding(28591).GetString(data, namesOffset, expected.Length));
+				Assert.Equal(expected.ToString(), latin1.GetString(data, namesOffset, expected.Length));
 				Assert.Equal(new byte[] { 0x52, 0xAB, 0x2F, 0x00 }, new ArraySegment<byte>(data, addressesOffset + 4, 4));
 				Assert.Equal(new byte[] { 0x93, 0xF2, 0x21, 0x00 }, new ArraySegment<byte>(data, addressesOffset + 36, 4));
 
