@@ -661,9 +661,15 @@ namespace EditBellalorTrainer
 
 			if (openDialog.ShowDialog() == DialogResult.OK)
 			{
+				// The open file's own stream would refuse a second one on it, so it is closed first.
+				if (gStream is FileStream && ((FileStream)gStream).Name == openDialog.FileName)
+				{
+					gStream.Close();
+					gStream = null;
+				}
 				// With the dialog's read-only box checked, the file is opened through the dialog
-				// with no backup; otherwise a backup is made and the file is opened for reading
-				// and writing.
+				// with no backup and Save stays off; otherwise a backup is made and the file is
+				// opened for reading and writing.
 				if (openDialog.ReadOnlyChecked)
 				{
 					newStream = openDialog.OpenFile();
@@ -680,8 +686,8 @@ namespace EditBellalorTrainer
 
 				if (Helper.checkSignature(newStream))
 				{
-					// The previous stream is closed only after the new one is accepted, so a
-					// rejected file leaves the current one open.
+					// The previous stream is closed only after the new one is accepted; a rejected
+					// file is closed and the current one stays open.
 					if (gStream != null)
 					{
 						gStream.Flush();
@@ -689,11 +695,12 @@ namespace EditBellalorTrainer
 					}
 					gStream = newStream;
 					loadButton.Enabled = true;
-					saveButton.Enabled = true;
+					saveButton.Enabled = newStream.CanWrite;
 					// Loading replaces the slots and clears the dirty flag.
 					load_XBE_Globals();
 					return;
 				}
+				newStream.Close();
 				Helper.MsgBox(0, "Unrecognized XBE, this is not a HALOHACKER Trainer", "Error", 0);
 			}
 		}

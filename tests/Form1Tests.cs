@@ -81,6 +81,40 @@ namespace EditBellalorTrainer.Tests
 			typeof(Form1).GetMethod("load_XBE_Globals", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
 		}
 
+		/// <summary>
+		/// Presses Open and answers the file dialog as a user does: types the path, sets the
+		/// Open Readonly box and presses the dialog's Open.
+		/// </summary>
+		static void openThroughDialog(Form1 form, string path, bool readOnly)
+		{
+			Timer timer = new Timer();
+			timer.Tick += delegate
+			{
+				timer.Stop();
+				Form dialog = Application.OpenForms[Application.OpenForms.Count - 1];
+				Button open = null;
+				foreach (Control c in dialog.Controls)
+				{
+					if (c is ComboBox && c.Text == "")
+					{
+						c.Text = path;
+					}
+					else if (c is CheckBox)
+					{
+						((CheckBox)c).Checked = readOnly;
+					}
+					else if (c is Button && c.Text == "Open")
+					{
+						open = (Button)c;
+					}
+				}
+				open.PerformClick();
+			};
+			timer.Start();
+			control<Button>(form, "openButton").PerformClick();
+			timer.Dispose();
+		}
+
 		static Form1 newForm()
 		{
 			Form1 form = new Form1();
@@ -137,6 +171,19 @@ namespace EditBellalorTrainer.Tests
 				CheckedListBox box = control<CheckedListBox>(form, "xbeGlobalsListBox");
 				Assert.True(box.Enabled);
 				Assert.Equal(0x21f293UL, ((HALOGLOBAL)box.Items[9]).address);
+			}
+
+			path = writeTrainer(slotNames("READ "), slotAddresses, Helper.fileSignature);
+			using (Form1 form = newForm())
+			{
+				openThroughDialog(form, path, true);
+				Assert.Equal("READ 0 (NULL)", slots(form)[0]);
+				Assert.True(control<Button>(form, "loadButton").Enabled);
+				Assert.False(control<Button>(form, "saveButton").Enabled);
+				Assert.Empty(Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileName(path) + ".*.bak"));
+				openThroughDialog(form, path, false);
+				Assert.True(control<Button>(form, "saveButton").Enabled);
+				Assert.Single(Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileName(path) + ".*.bak"));
 			}
 		}
 
