@@ -94,26 +94,24 @@ namespace EditBellalorTrainer
 
 		public static bool getYesNoDialog(String title, String text)
 		{
-			DialogResult zipCode = 
+			DialogResult result = 
 				MessageBox.Show(
 					text, title, MessageBoxButtons.YesNo);
 			
 			// True only when the user clicks Yes.
-			return zipCode == DialogResult.Yes;
+			return result == DialogResult.Yes;
 		}
 
 		public static String compress(String text, int maxLength)
 		{
 			//Only compress a string of this size:
-			int thisStrSize = text.Length;
-			if(thisStrSize > maxLength)
+			if(text.Length > maxLength)
 			{
 				return null;
 			}
 			else
 			{
-				String compressed = text;
-				return compressed;
+				return text;
 			}
 		}
 
