@@ -465,7 +465,7 @@ namespace EditBellalorTrainer
 			//Change the toSize parameter of this function to get bigger room
 		
 			int globalsSize = 
-				"HALOHACKER DESTOP 2003".Length+1;
+				Helper.fileSignature.Length+1;
 			int maxLength = 0;
 		
 			for (int i = 0; i < 10; i++)
@@ -481,7 +481,7 @@ namespace EditBellalorTrainer
 			// Each pass lowers the cap to one below the current longest name.
 			if (globalsSize > toSize)
 			{
-				System.Boolean throwAway = false;
+				bool throwAway = false;
 				//Trim the string size down
 				trim_XBE_Globals(maxLength-1);
 				didResize = true;
@@ -512,17 +512,13 @@ namespace EditBellalorTrainer
 			//Write the data to the xbe in two parts
 			//The first part is the 10 globals packed into string memory
 		
-			char c;
-			const String hhStamp = "HALOHACKER DESTOP 2003";
-		
 			// Each character is written as its low byte, followed by a null terminator, and the
 			// ten names follow one another with no gaps.
 			for (int i = 0; i < 10; i++)
 			{
 				String thisOne = ((HALOGLOBAL)xbeGlobalsListBox.Items[i]).nameString.ToString();
-				foreach (char c_loopVariable in thisOne)
+				foreach (char c in thisOne)
 				{
-					c = c_loopVariable;
 					gStream.WriteByte((byte)c);
 				}
 			
@@ -532,9 +528,8 @@ namespace EditBellalorTrainer
 		
 			// The stamp follows the tenth name. load_XBE_Globals stops at the tenth null and never
 			// reads it.
-			foreach (char c_loopVariable in hhStamp)
+			foreach (char c in Helper.fileSignature)
 			{
-				c = c_loopVariable;
 				gStream.WriteByte((byte)c);
 			}
 		
