@@ -108,7 +108,7 @@ namespace EditBellalorTrainer
 			this.openButton.Name = "openButton";
 			this.openButton.TabIndex = 3;
 			this.openButton.Text = "Open";
-			this.openButton.Click += new System.EventHandler(this.button1_Click);
+			this.openButton.Click += new System.EventHandler(this.openButton_Click);
 			// 
 			// loadButton
 			// 
@@ -169,7 +169,7 @@ namespace EditBellalorTrainer
 			this.haloGlobalsDesc.Size = new System.Drawing.Size(184, 80);
 			this.haloGlobalsDesc.TabIndex = 10;
 			this.haloGlobalsDesc.Text = "Description of Selected Global";
-			this.haloGlobalsDesc.TextChanged += new System.EventHandler(this.textBox1_TextChanged);
+			this.haloGlobalsDesc.TextChanged += new System.EventHandler(this.haloGlobalsDesc_TextChanged);
 			// 
 			// helpButton
 			// 
@@ -637,7 +637,7 @@ namespace EditBellalorTrainer
 			gDirty = false;
 	} //init_XBE_Globals
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void openButton_Click(object sender, System.EventArgs e)
 		{
 			Stream newStream = null;
 			OpenFileDialog openDialog = new OpenFileDialog();
@@ -724,7 +724,7 @@ namespace EditBellalorTrainer
 			load_XBE_Globals();
 		}
 
-		private void textBox1_TextChanged(object sender, System.EventArgs e)
+		private void haloGlobalsDesc_TextChanged(object sender, System.EventArgs e)
 		{
 		
 		}
